@@ -49,10 +49,6 @@ public class CubeDebrisScript : MonoBehaviour
         ReturnChild();
 
         life = 0f;
-        if (child != null)
-        {
-            initialScale = child.transform.localScale;
-        }
         // With the defaults the lifetime falls between 1.35 and 1.65 seconds.
         myLifeTime = (lifeTime + Random.Range(-lifeTimeVariance, lifeTimeVariance));
 

@@ -233,7 +233,7 @@ public class GameSceneScript : MonoBehaviour
         GameObject token = tokenPool.GetFreeObject(false);
         if (token != null)
         {
-            DebrisScript debris = token.GetComponent<DebrisScript>();
+            CubeDebrisScript debris = token.GetComponent<CubeDebrisScript>();
             debris.Reset();
             debris.transform.position = position;
             Vector3 forceDir = Vector3.up * 7f;
