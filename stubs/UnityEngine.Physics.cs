@@ -29,6 +29,7 @@ namespace UnityEngine
   public class Rigidbody : Component
   {
     public float mass = 1;
+    public float drag;
     public bool useGravity = true;
     public bool isKinematic;
     public Vector3 velocity;
@@ -95,6 +96,7 @@ namespace UnityEngine
       if (!isKinematic)
       {
         velocity += deltaV + force * (dt / mass) + (useGravity ? Physics.gravity * dt : Vector3.zero);
+        velocity *= Mathf.Clamp01(1 - drag * dt);
         angularVelocity += deltaW + torque * dt;
         velocity = Freeze(velocity, RigidbodyConstraints.FreezePositionX);
         angularVelocity = Freeze(angularVelocity, RigidbodyConstraints.FreezeRotationX);
@@ -266,7 +268,10 @@ namespace UnityEngine
       return Math.Abs(d.x) <= reach.x && Math.Abs(d.y) <= reach.y && Math.Abs(d.z) <= reach.z;
     }
 
-    /// <summary>A falling body above the other collider's centre rests on its top and moves down no faster than the other's body.</summary>
+    /// <summary>
+    /// A falling body above the other collider's centre rests flat on its top (upside down if it came
+    /// down that way), turns with it, and moves down no faster than the other's body.
+    /// </summary>
     static bool SetDown(Rigidbody body, Collider c, Collider other, Rigidbody otherBody)
     {
       if (body == null || !body.useGravity || body.isKinematic || c.Centre().y <= other.Centre().y)
@@ -277,6 +282,11 @@ namespace UnityEngine
       float otherSpeed = otherBody != null ? otherBody.velocity.y : 0;
       if (body.velocity.y < otherSpeed)
         body.velocity = new Vector3(body.velocity.x, otherSpeed, body.velocity.z);
+      Quaternion flat = other.transform.rotation;
+      if (Vector3.Dot(body.transform.up, flat * Vector3.up) < 0)
+        flat = flat * Quaternion.Euler(180, 0, 0);
+      body.rotation = flat;
+      body.angularVelocity = otherBody != null ? otherBody.angularVelocity : Vector3.zero;
       return true;
     }
   }
