@@ -174,7 +174,7 @@ public static class Scenes
     bob.bodyCollider.radius = 0.4f;
     FloaterScript floater = Make("Floater", rider.transform, Vector3.zero).AddComponent<FloaterScript>();
     floater.spring = 3;
-    floater.waterDrag = new Vector3(0.3f, 0.3f, 0.3f);
+    floater.waterDrag = new Vector3(0.1f, 0.1f, 0.1f);
     floater.positionalDrag = false;
     bob.model = Make("Model", rider.transform, Vector3.zero);
     bob.model.AddComponent<SkinnedMeshRenderer>().sharedMaterial = new Material();

@@ -270,7 +270,7 @@ namespace UnityEngine
 
     /// <summary>
     /// A falling body above the other collider's centre rests flat on its top (upside down if it came
-    /// down that way), turns with it, and moves down no faster than the other's body.
+    /// down that way), stops spinning, and moves down no faster than the other's body.
     /// </summary>
     static bool SetDown(Rigidbody body, Collider c, Collider other, Rigidbody otherBody)
     {
@@ -286,7 +286,7 @@ namespace UnityEngine
       if (Vector3.Dot(body.transform.up, flat * Vector3.up) < 0)
         flat = flat * Quaternion.Euler(180, 0, 0);
       body.rotation = flat;
-      body.angularVelocity = otherBody != null ? otherBody.angularVelocity : Vector3.zero;
+      body.angularVelocity = Vector3.zero;
       return true;
     }
   }
