@@ -72,6 +72,8 @@ public class JobTests : GameTest
 
     Assert.True(Until(() => Board.GetState() == SurfboardScript.EState.OnWater, 200));
     Assert.True(Playing(Board.splashEffect));
+    Program.Frames(60, false);
+    Assert.Empty(Scene.collectibleEffectPool.GetAllActiveObjectsList());
   }
 
   [Fact]
@@ -90,6 +92,7 @@ public class JobTests : GameTest
 
     PutRiderAhead(3);
     Program.Frames(10, false);
+    Assert.True(Vector3.Dot(Bob.swimEffect.transform.forward, Bob.swimEffect.GetComponent<FaceObjectScript>().faceWorldVector) > 0.999f);
     float gap = Bob.transform.position.z - Board.transform.position.z;
     Run("tap");
     Program.Frames(30, false);
@@ -165,6 +168,8 @@ public class JobTests : GameTest
     Assert.Single(generator.waves, w => w.type == WaveScript.EType.Retreating);
     Assert.Single(generator.waves, w => w.type == WaveScript.EType.Tidal);
 
+    WaveScript retreating = generator.waves.Single(w => w.type == WaveScript.EType.Retreating);
+    float retreatingZ = retreating.transform.position.z;
     WaveScript advancing = generator.waves.Single(w => w.type == WaveScript.EType.Advancing);
     advancing.SetPosition(Vector3.forward * 200);
     Program.Frames(1, false);
@@ -172,6 +177,8 @@ public class JobTests : GameTest
     Assert.DoesNotContain(generator.waves, w => w.type == WaveScript.EType.Advancing);
     Program.Frames((int)(generator.timeBetweenWaves * 60), false);
     Assert.Single(generator.waves, w => w.type == WaveScript.EType.Advancing);
+    // Waves only move in play.
+    Assert.Equal(retreatingZ, retreating.transform.position.z);
 
     // Into the trough ahead, where the sea is below zero.
     Board.transform.position = new Vector3(0, 0.6f, 26);

@@ -53,15 +53,14 @@ public class RuleTests : GameTest
   public void EmptyEffectPoolSkipsTheEffectButStillPaysTheLoop()
   {
     ObjectPoolScript effects = Scene.collectibleEffectPool;
-    int taken = 0;
-    while (effects.GetFreeObject(false) != null)
-      taken++;
-    Assert.Equal(effects.poolSize, taken);
+    for (int i = 0; i < effects.poolSize; i++)
+      Assert.True(effects.GetFreeObject(false) != null);
+    Assert.True(effects.GetFreeObject(false) == null);
 
     Bob.Loop();
     Assert.Equal(1, Controller.tokens);
     Assert.Equal("+1 LOOP", Controller.awardLabel.text);
-    Assert.Equal(taken, effects.GetAllActiveObjectsList().Count);
+    Assert.Equal(effects.poolSize, effects.GetAllActiveObjectsList().Count);
   }
 
   [Fact]
