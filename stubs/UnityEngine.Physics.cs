@@ -199,6 +199,7 @@ namespace UnityEngine
       List<Rigidbody> bodies = new List<Rigidbody>();
       List<SpringJoint> joints = new List<SpringJoint>();
       List<Collider> colliders = new List<Collider>();
+      List<Rigidbody> owners = new List<Rigidbody>();
       foreach (GameObject go in Engine.objects)
       {
         if (!go.activeInHierarchy)
@@ -208,7 +209,10 @@ namespace UnityEngine
         foreach (Collider c in go.GetComponents<Collider>())
         {
           if (c.enabled)
+          {
             colliders.Add(c);
+            owners.Add(c.attachedRigidbody);
+          }
         }
       }
       foreach (SpringJoint joint in joints)
@@ -223,8 +227,8 @@ namespace UnityEngine
         {
           Collider a = colliders[i];
           Collider b = colliders[j];
-          Rigidbody ra = a.attachedRigidbody;
-          Rigidbody rb = b.attachedRigidbody;
+          Rigidbody ra = owners[i];
+          Rigidbody rb = owners[j];
           if ((ra == null && rb == null) || ra == rb || Joined(ra, rb) || Joined(rb, ra) || !Overlap(a, b))
             continue;
           bool entered = now.Add((a, b)) && !touching.Contains((a, b));
