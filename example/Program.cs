@@ -11,7 +11,7 @@ public static class Program
 {
   public const float FrameTime = 1.0f / 60.0f;
 
-  static readonly string[] DefaultRun = { "wait:30", "tap", "wait:30", "tap", "wait:70", "hold:180", "wait:420", "video:continue", "wait:700", "tap", "tap", "wait:60", "hold:90" };
+  static readonly string[] DefaultRun = { "wait:28", "tap", "wait:30", "tap", "wait:70", "hold:180", "wait:420", "video:continue", "wait:700", "tap", "tap", "wait:60", "hold:90" };
 
   static int frame;
   static string lastState;
@@ -34,15 +34,25 @@ public static class Program
     return 0;
   }
 
-  /// <summary>A new game, as a build starts one.</summary>
+  /// <summary>A new game, as a build starts one on a fresh install.</summary>
   public static void Start()
   {
     Engine.Clear();
+    Launch();
+  }
+
+  /// <summary>
+  /// A launch over the saved data there is. ConfigScene's Start loads GameScene at the end of the first
+  /// frame, and GameScene's Starts run on the second, so both are up before any command is taken.
+  /// </summary>
+  public static void Launch()
+  {
     Scenes.Register();
     UnityEngine.Random.InitState(1);
     frame = 0;
     lastState = null;
     SceneManager.LoadScene("ConfigScene");
+    Frames(2, false);
   }
 
   static bool IsKnown(string command)

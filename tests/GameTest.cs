@@ -12,7 +12,6 @@ public abstract class GameTest
   protected GameTest()
   {
     Program.Start();
-    Program.Frames(2, false);
   }
 
   protected static GameSceneScript Scene { get { return GameSceneScript.instance; } }

@@ -82,9 +82,9 @@ public class RuleTests : GameTest
   [Fact]
   public void NoAdsBoughtSuspendsAdsForGood()
   {
-    Program.Start();
+    Engine.Clear();
     PlayerPrefs.SetInt("NoAds", 1);
-    Program.Frames(2, false);
+    Program.Launch();
     AdControllerScript ads = AdControllerScript.instance;
 
     ads.EnableBannerAds(true);
