@@ -152,10 +152,11 @@ public class AlertPanelScript : MonoBehaviour
     // Presses are ignored until fully faded in, which also stops double presses during fade-off.
     if (state == EState.On)
     {
+      SetState(EState.FadeOff);
+
+      // The callback runs after the fade-off starts, so an alert it opens fades in.
       if (tickCallback != null)
         tickCallback();
-
-      SetState(EState.FadeOff);
     }
   }
 
@@ -163,10 +164,11 @@ public class AlertPanelScript : MonoBehaviour
   {
     if (state == EState.On)
     {
+      SetState(EState.FadeOff);
+
+      // The callback runs after the fade-off starts, so an alert it opens fades in.
       if (crossCallback != null)
         crossCallback();
-
-      SetState(EState.FadeOff);
     }
   }
 }

@@ -55,9 +55,8 @@ public class FloaterScript : MonoBehaviour
 
                 //damper is the velocity of the connection, projected along the spring
                 float vDot = Vector3.Dot(rBody.velocity, waterSample.normalized);
-                // The damper term removes the velocity along the spring axis. Note that the damper
-                // field is not used in the scaling.
-                force += ((-vDot) * waterSample.normalized);
+                // The damper term removes the velocity along the spring axis, scaled by damper.
+                force += ((-vDot) * damper * waterSample.normalized);
 
                 rBody.AddForceAtPosition(force, transform.TransformPoint(forcePointOffset));
 

@@ -174,7 +174,7 @@ public class SharkBehaviourScript : MonoBehaviour
 		float zMinus1Height = GameSceneScript.instance.waveGenerator.GetHeightAtPosition(transform.position + new Vector3(0, 0, -1));
 		float zPlus1Height = GameSceneScript.instance.waveGenerator.GetHeightAtPosition(transform.position + new Vector3(0, 0, 1));
 
-		Vector3 pointA = new Vector3(transform.position.x, zMinus1Height, transform.position.z);
+		Vector3 pointA = new Vector3(transform.position.x, zMinus1Height, transform.position.z - 1);
 		Vector3 pointB = new Vector3(transform.position.x, zPlus1Height, transform.position.z + 1);
 		waveVector = (pointB - pointA).normalized;
 		// The angle is in degrees (57.29578 per radian), taken from the height difference over a

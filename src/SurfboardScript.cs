@@ -202,6 +202,7 @@ public class SurfboardScript : MonoBehaviour
 			if (timeInAir > 0.1f)
 			{
 				SetState(EState.InAir);
+				break;
 			}
 
 			if (!GameSceneScript.instance.bob.IsOnSurfboard())

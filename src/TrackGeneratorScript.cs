@@ -66,7 +66,7 @@ public class TrackGeneratorScript : MonoBehaviour
 			if (go != null)
 			{
 				go.transform.position = transform.position + new Vector3(0, 0, i*spacing);
-				maxSectionCreated = maxSection;
+				maxSectionCreated = i + 1;
 				trackList.Add(go);
 			}
 		}

@@ -197,6 +197,17 @@ public class JobTests : GameTest
   [Fact]
   public void Track_SectionsAreKeptAroundTheBoard()
   {
+    // Sections the pool had no object for are made once objects come back.
+    ObjectPoolScript pool = Scene.backgroundGenerator.objectPool;
+    Program.Frames(1, false);
+    float[] window = pool.GetAllActiveObjectsList().Select(s => s.transform.position.z).OrderBy(s => s).ToArray();
+    Scene.backgroundGenerator.Reset();
+    GameObject[] held = Enumerable.Range(1, pool.poolSize - 1).Select(i => pool.GetFreeObject(false)).ToArray();
+    Program.Frames(1, false);
+    System.Array.ForEach(held, pool.ReleaseObject);
+    Program.Frames(1, false);
+    Assert.Equal(window, pool.GetAllActiveObjectsList().Select(s => s.transform.position.z).OrderBy(s => s).ToArray());
+
     Play();
     StopTidalWave();
     Program.Frames(150, true);
@@ -273,6 +284,13 @@ public class JobTests : GameTest
 
     Assert.True(Until(() => alert.state == AlertPanelScript.EState.Off, 90));
     Assert.False(alert.gameObject.activeSelf);
+
+    // An alert opened from a button's callback fades in.
+    alert.Alert("Title", "Text", null, () => alert.Alert("Next", "Text", () => ticks++, null));
+    Assert.True(Until(() => alert.state == AlertPanelScript.EState.On, 90));
+    alert.OnCross();
+    Assert.True(Until(() => alert.state == AlertPanelScript.EState.On, 90));
+    Assert.Equal("Next", alert.title.text);
   }
 
   [Fact]
