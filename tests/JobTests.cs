@@ -199,14 +199,18 @@ public class JobTests : GameTest
   {
     // Sections the pool had no object for are made once objects come back.
     ObjectPoolScript pool = Scene.backgroundGenerator.objectPool;
+    float[] Sections()
+    {
+      return pool.GetAllActiveObjectsList().Select(s => s.transform.position.z).OrderBy(s => s).ToArray();
+    }
     Program.Frames(1, false);
-    float[] window = pool.GetAllActiveObjectsList().Select(s => s.transform.position.z).OrderBy(s => s).ToArray();
+    float[] window = Sections();
     Scene.backgroundGenerator.Reset();
     GameObject[] held = Enumerable.Range(1, pool.poolSize - 1).Select(i => pool.GetFreeObject(false)).ToArray();
     Program.Frames(1, false);
     System.Array.ForEach(held, pool.ReleaseObject);
     Program.Frames(1, false);
-    Assert.Equal(window, pool.GetAllActiveObjectsList().Select(s => s.transform.position.z).OrderBy(s => s).ToArray());
+    Assert.Equal(window, Sections());
 
     Play();
     StopTidalWave();
@@ -215,7 +219,7 @@ public class JobTests : GameTest
     float z = Board.transform.position.z;
     Assert.True(z > 3 * track.spacing);
 
-    float[] sections = track.objectPool.GetAllActiveObjectsList().Select(s => s.transform.position.z).ToArray();
+    float[] sections = Sections();
     Assert.Contains(sections, s => Mathf.Abs(s - z) <= track.spacing * 0.5f + 0.5f);
     Assert.All(sections, s => Assert.InRange(s, z - (track.sectionsBehind + 1) * track.spacing, z + (track.sectionsAhead + 2) * track.spacing));
   }
