@@ -100,11 +100,11 @@ public class CubeDebrisScript : MonoBehaviour
 
     //spin a particle system around rather than just taking it as a child. so the child element has to be moved to here.
     //can't instantiate it and move it each time because the wall is shared between surfboard
-   public void SetChild (GameObject newChild, GameObject previousParent, DebrisFinishedCallback finsihedCallbackIn)
+   public void SetChild (GameObject newChild, GameObject previousParent, DebrisFinishedCallback finishedCallbackIn)
     {
         // The child's local pose is recorded before it is reparented so that ReturnChild can
         // restore it exactly under its previous parent.
-        finishCallback = finsihedCallbackIn;
+        finishCallback = finishedCallbackIn;
         returnChildTo = previousParent;
 
         returnChildLocalPosition = newChild.transform.localPosition;

@@ -14,7 +14,7 @@ public class SharkBehaviourScript : MonoBehaviour
     public AudioClip sharkSound;
     public AudioClip sharkBite;
 
-    private Vector3 initialPositon;
+    private Vector3 initialPosition;
 	private Animator animator;
 	private bool biting;
 	private EState state;
@@ -22,7 +22,7 @@ public class SharkBehaviourScript : MonoBehaviour
 
 	void Awake()
 	{
-		initialPositon = transform.position;
+		initialPosition = transform.position;
         animator = GetComponentInChildren<Animator>(true);
 	}
 
@@ -186,13 +186,13 @@ public class SharkBehaviourScript : MonoBehaviour
 	{
 		Vector3 newPosition = position + (transform.forward * speed);
 		// Movement is locked to the x position the shark started at.
-		newPosition.x = initialPositon.x;
+		newPosition.x = initialPosition.x;
 		return newPosition;
 	}
 
 	public void Reset()
 	{
 		SetState(EState.Offscreen);
-		transform.position = initialPositon;
+		transform.position = initialPosition;
 	}
 }

@@ -63,7 +63,7 @@ public class WaveGeneratorScript : MonoBehaviour
 			}
 			if (numRetreating < 1)
 			{
-				GenerateRetrietingWave();
+				GenerateRetreatingWave();
 			}
 		}
 	}
@@ -104,7 +104,7 @@ public class WaveGeneratorScript : MonoBehaviour
 		newWaveScript.SetPosition(pos);
 	}
 
-	private void GenerateRetrietingWave()
+	private void GenerateRetreatingWave()
 	{
 		if (retreatingWaves.Length <= 0) return;
 		
