@@ -402,14 +402,14 @@ public class BobScript : MonoBehaviour
             break;
           }
 
-          Vector3 surfboardToBob = GameSceneScript.instance.surfboard.transform.position - transform.position;
+          Vector3 bobToSurfboard = GameSceneScript.instance.surfboard.transform.position - transform.position;
 
           Vector3 waveAngle2;
           GameSceneScript.instance.waveGenerator.GetWaveAngle(transform.position, 0.5f, out waveAngle2);
           swimEffect.GetComponent<FaceObjectScript>().faceWorldVector = waveAngle2;
 
           // Within 1 unit along z of the board the rider climbs back on without another tap.
-          if (Mathf.Abs(surfboardToBob.z) < 1.0f)
+          if (Mathf.Abs(bobToSurfboard.z) < 1.0f)
           {
             SetState(EState.Climb);
           }
@@ -418,17 +418,17 @@ public class BobScript : MonoBehaviour
             SFXControllerScript.instance.PlaySound(swimmingSound, 0.05f);
 
             // Flips the push so the swim always moves toward the board along z.
-            if (surfboardToBob.z < 0.0f)
+            if (bobToSurfboard.z < 0.0f)
               waveAngle2 = -waveAngle2;
 
             Vector3 angleForce = waveAngle2 * swimForce;
             rBody.AddForce(angleForce);
 
             // Rotation
-            if ((rBody.transform.forward.z > 0.0f && surfboardToBob.z < 0.0f) ||
-                (rBody.transform.forward.z < 0.0f && surfboardToBob.z > 0.0f))
+            if ((rBody.transform.forward.z > 0.0f && bobToSurfboard.z < 0.0f) ||
+                (rBody.transform.forward.z < 0.0f && bobToSurfboard.z > 0.0f))
             {
-              rBody.MoveRotation(Quaternion.LookRotation(surfboardToBob.z > 0.0f ? Vector3.forward : Vector3.back));
+              rBody.MoveRotation(Quaternion.LookRotation(bobToSurfboard.z > 0.0f ? Vector3.forward : Vector3.back));
             }
           }
         }

@@ -248,10 +248,10 @@ public class GameSceneScript : MonoBehaviour
     {
         time = 0;
 
-        List<GameObject> activeActiveObjectsList = cubeDebrisPool.GetAllActiveObjectsList();
+        List<GameObject> activeObjectsList = cubeDebrisPool.GetAllActiveObjectsList();
         // Each active debris is reset first so that borrowed children go back to their owners
         // before the pool releases everything.
-        foreach (GameObject obj in activeActiveObjectsList)
+        foreach (GameObject obj in activeObjectsList)
         {
             obj.GetComponent<CubeDebrisScript>().Reset();
         }

@@ -90,17 +90,17 @@ public class ObstacleGeneratorScript : MonoBehaviour
     {
         foreach (ObjectPoolScript pool in obstaclePools)
         {
-            List<GameObject> activeActiveObjectsList = pool.GetAllActiveObjectsList();
+            List<GameObject> activeObjectsList = pool.GetAllActiveObjectsList();
             // The list is walked backwards so that releasing objects does not skip entries, in
             // case the returned list is the pool's own.
-            for (int i = activeActiveObjectsList.Count - 1; i >= 0; i--)
+            for (int i = activeObjectsList.Count - 1; i >= 0; i--)
             {
-                GameObject debris = activeActiveObjectsList[i];
+                GameObject obstacle = activeObjectsList[i];
                 // Culling uses the absolute distance, so obstacles too far ahead are released as
                 // well.
-                if (Mathf.Abs(debris.transform.position.z - GameSceneScript.instance.bob.transform.position.z) > cullSafeDistance)
+                if (Mathf.Abs(obstacle.transform.position.z - GameSceneScript.instance.bob.transform.position.z) > cullSafeDistance)
                 {
-                    pool.ReleaseObject(debris);
+                    pool.ReleaseObject(obstacle);
                 }
             }
         }
