@@ -177,9 +177,9 @@ public class SharkBehaviourScript : MonoBehaviour
 		Vector3 pointA = new Vector3(transform.position.x, zMinus1Height, transform.position.z - 1);
 		Vector3 pointB = new Vector3(transform.position.x, zPlus1Height, transform.position.z + 1);
 		waveVector = (pointB - pointA).normalized;
-		// The angle is in degrees (57.29578 per radian), taken from the height difference over a
-		// 1-unit step. Callers here use only the direction output.
-		return 57.29578f * Mathf.Atan2(zMinus1Height - zPlus1Height, 1);
+		// The angle is in degrees, taken from the height difference over a 1-unit step. Callers here
+		// use only the direction output.
+		return Mathf.Rad2Deg * Mathf.Atan2(zMinus1Height - zPlus1Height, 1);
 	}
 
 	Vector3 MovePosition(Vector3 position, float speed)
