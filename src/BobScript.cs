@@ -631,7 +631,7 @@ public class BobScript : MonoBehaviour
 
     if (hair != null)
     {
-      GameObject newHair = (GameObject)GameObject.Instantiate(hair);
+      GameObject newHair = GameObject.Instantiate(hair);
       newHair.transform.SetParent(hairNode.transform, false);
     }
   }

@@ -19,7 +19,7 @@ public class ObjectPoolScript : MonoBehaviour
 
   GameObject CreateObject()
   {
-    GameObject obj = (GameObject)Instantiate(prefab);
+    GameObject obj = Instantiate(prefab);
     obj.SetActive(false);
     obj.transform.SetParent(transform, false);
     return obj;

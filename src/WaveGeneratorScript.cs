@@ -93,7 +93,7 @@ public class WaveGeneratorScript : MonoBehaviour
 		if (advancingWaves.Length <= 0) return;
 
 		WaveScript chosenNewWavePrefab = advancingWaves[Random.Range(0, advancingWaves.Length)];
-		GameObject newWaveInstance = (GameObject)Instantiate(chosenNewWavePrefab.gameObject);
+		GameObject newWaveInstance = Instantiate(chosenNewWavePrefab.gameObject);
 		WaveScript newWaveScript = newWaveInstance.GetComponent<WaveScript>();
 		newWaveScript.Reset();
 		newWaveScript.transform.SetParent (transform);
@@ -109,7 +109,7 @@ public class WaveGeneratorScript : MonoBehaviour
 		if (retreatingWaves.Length <= 0) return;
 		
 		WaveScript chosenNewWavePrefab = retreatingWaves[Random.Range(0, retreatingWaves.Length)];
-		GameObject newWaveInstance = (GameObject)Instantiate(chosenNewWavePrefab.gameObject);
+		GameObject newWaveInstance = Instantiate(chosenNewWavePrefab.gameObject);
 		WaveScript newWaveScript = newWaveInstance.GetComponent<WaveScript>();
 		newWaveScript.Reset();
 		newWaveScript.transform.SetParent (transform);
