@@ -198,14 +198,15 @@ public class JobTests : GameTest
   public void Track_SectionsAreKeptAroundTheBoard()
   {
     // Sections the pool had no object for are made once objects come back.
-    ObjectPoolScript pool = Scene.backgroundGenerator.objectPool;
+    TrackGeneratorScript track = Scene.backgroundGenerator;
+    ObjectPoolScript pool = track.objectPool;
     float[] Sections()
     {
       return pool.GetAllActiveObjectsList().Select(s => s.transform.position.z).OrderBy(s => s).ToArray();
     }
     Program.Frames(1, false);
     float[] window = Sections();
-    Scene.backgroundGenerator.Reset();
+    track.Reset();
     GameObject[] held = Enumerable.Range(1, pool.poolSize - 1).Select(i => pool.GetFreeObject(false)).ToArray();
     Program.Frames(1, false);
     System.Array.ForEach(held, pool.ReleaseObject);
@@ -215,7 +216,6 @@ public class JobTests : GameTest
     Play();
     StopTidalWave();
     Program.Frames(150, true);
-    TrackGeneratorScript track = Scene.backgroundGenerator;
     float z = Board.transform.position.z;
     Assert.True(z > 3 * track.spacing);
 
